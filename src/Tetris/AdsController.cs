@@ -93,12 +93,22 @@ namespace Tetris
             }
 
             HeyzapAds.Start(_publisherID, 0);
+            InterstitialListener = InterstitialListener_OnStatusChanged;
+            IncentivizedListener = IncentivizedListener_OnStatusChanged;
             // Listeners must be registered after HeyzapAds.Start, or status callbacks are not
             // routed.
             HZInterstitialAd.SetDisplayListener(InterstitialListener);
             // A rewarded video is fetched right away so the first request can be shown at once.
             HZIncentivizedAd.Fetch();
             HZIncentivizedAd.SetDisplayListener(IncentivizedListener);
+        }
+
+        /// <summary>
+        /// Загружаем кетчап квадрат
+        /// </summary>
+        private void KetchappInitialize()
+        {
+            KetchappPromo.FetchKetchappSquare();
         }
 
         public void MediationTest()
@@ -195,6 +205,15 @@ namespace Tetris
         public bool CheckVideoReward()
         {
             return true;
+        }
+
+        /// <summary>
+        /// Показываем видео с наградой, результат придет в callback
+        /// </summary>
+        public void ShowVideoReward(Callback callback)
+        {
+            _callback = callback;
+            HZIncentivizedAd.Show();
         }
 
         /// <summary>

@@ -114,7 +114,7 @@ namespace Tetris
         /// <summary>
         /// Добавляем кристалы
         /// </summary>
-        [CommandHandler(Description = "Установить дельту свайпа для перемещения кубика")]
+        [CommandHandler(Description = "Добавить кристаллы")]
         static void AddCrystalls(int value)
         {
             GUIController.Instance.AddCoin(value);

@@ -138,10 +138,8 @@ namespace Tetris
             {
                 _tmpCrystall = (Crystall)PoolCollection.GetPool(2).GetElement()._script;
                 
-                // Offsets are added to the world position of the parent, yet Spawn uses them as a
-                // local target.
-                _rangeX = _crystallsParent.position.x + Random.Range(-_range, _range);
-                _rangeY = _crystallsParent.position.y + Random.Range(-_range, _range);
+                _rangeX = Random.Range(-_range, _range);
+                _rangeY = Random.Range(-_range, _range);
 
                 _tmpCrystall.Spawn(
                     _crystallsParent,

@@ -102,6 +102,12 @@ namespace Tetris
                 EncryptedPlayerPrefs.keys[i] = _playerPrefsKeys[i];
             }
 
+            // Сбрасываем все данные, тогда ниже пишутся значения первого запуска
+            if (_resetAllData)
+            {
+                PlayerPrefs.DeleteAll();
+            }
+
             // "GameVersion" tells a first run apart; an existing save only has its version raised,
             // never lowered.
             if (EncryptedPlayerPrefs.HasKey("GameVersion"))
