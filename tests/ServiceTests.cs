@@ -24,6 +24,16 @@ namespace Tetris.Tests
             Game.Run("ad close", "wait 4");
             Assert.Equal(100, Game.Coins);
             Assert.Equal(80, Game.Data("VideoReward"));
+
+            SavingData.SetData("VideoReward", 50);
+            SavingData.SetData("FirstRun", 0);
+            Host.Launch(true);
+            Game.Run("click Play");
+            Game.EndGame();
+            Game.Run("click GameOverVideoReward", "ad watch", "wait 6");
+            Assert.Equal(150, Game.Coins);
+            Assert.Equal(40, Game.Data("VideoReward"));
+            Assert.Equal(EGameState.GameOver, GameController.Instance.GameState);
         }
 
         [Fact]

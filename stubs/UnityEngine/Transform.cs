@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's Transform: hierarchy, position and scale, rotation about z only (all the game turns).
-using System;
+// Stand-in for the Unity engine's Transform: hierarchy, positions (rotation and scale ignored), a rotation of its own.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,30 +10,30 @@ namespace UnityEngine
         private Transform _parent;
 
         public Vector3 localPosition;
+
         public Vector3 localScale = Vector3.one;
 
+        /// <summary>Reparenting keeps the world position, as in Unity.</summary>
         public Transform parent
         {
             get { return _parent; }
             set
             {
-                Vector3 pos = position, scale = LossyScale;
-                float angle = Angle;
+                Vector3 pos = position;
                 Attach(value);
-                localPosition = value is null ? pos : value.InverseTransformPoint(pos);
-                localScale = value is null ? scale : Divide(scale, value.LossyScale);
-                euler.z += angle - Angle;
+                position = pos;
                 EngineLoop.RefreshTree(this);
             }
         }
 
+        /// <summary>The parent's position plus localPosition; rotation and scale are ignored.</summary>
         public Vector3 position
         {
-            get { return _parent is null ? localPosition : _parent.TransformPoint(localPosition); }
-            set { localPosition = _parent is null ? value : _parent.InverseTransformPoint(value); }
+            get { return _parent is null ? localPosition : _parent.position + localPosition; }
+            set { localPosition = _parent is null ? value : value - _parent.position; }
         }
 
-        public Quaternion rotation => new Quaternion(new Vector3(0f, 0f, Angle));
+        public Quaternion rotation => new Quaternion(euler);
 
         public int childCount => children.Count;
 
@@ -51,26 +50,6 @@ namespace UnityEngine
             _parent = newParent;
             newParent?.children.Add(this);
         }
-
-        private float Angle => euler.z + (_parent is null ? 0f : _parent.Angle);
-
-        private Vector3 LossyScale => _parent is null ? localScale : Multiply(localScale, _parent.LossyScale);
-
-        private Vector3 TransformPoint(Vector3 p) => position + Turn(Multiply(p, LossyScale), Angle);
-
-        private Vector3 InverseTransformPoint(Vector3 p) => Divide(Turn(p - position, -Angle), LossyScale);
-
-        private static Vector3 Turn(Vector3 v, float degrees)
-        {
-            double r = degrees * Math.PI / 180.0, c = Math.Cos(r), s = Math.Sin(r);
-            return new Vector3((float)(v.x * c - v.y * s), (float)(v.x * s + v.y * c), v.z);
-        }
-
-        private static Vector3 Multiply(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-        private static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z));
-
-        private static float Div(float a, float b) => b == 0f ? 0f : a / b;
     }
 
     public struct Quaternion
