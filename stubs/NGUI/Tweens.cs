@@ -39,7 +39,7 @@ public abstract class UITweener : MonoBehaviour
     private void Update()
     {
         float step = duration > 0f ? Time.deltaTime / duration : 1f;
-        _factor = System.Math.Clamp(_factor + (_forward ? step : -step), 0f, 1f);
+        _factor = Mathf.Clamp(_factor + (_forward ? step : -step), 0f, 1f);
         Sample();
         if (_factor == (_forward ? 1f : 0f))
         {

@@ -30,7 +30,6 @@ public class UISprite : UIWidget
 
 public class UITexture : UIWidget
 {
-    public Texture mainTexture;
 }
 
 public class UIPanel : MonoBehaviour
