@@ -134,11 +134,11 @@ public static class Host
     }
 
     /// <summary>
-    /// Clicks an active button or toggle (text null), or gives an active input the text and submits it
+    /// Clicks an active button or toggle shown on screen (text null), or gives such an input the text and submits it
     /// </summary>
     private static void Use(string name, string text)
     {
-        Component c = EngineLoop.Objects.Where(o => o.name == name && o.activeInHierarchy).Select(o => text != null
+        Component c = EngineLoop.Objects.Where(o => o.name == name && o.activeInHierarchy && Shown(o.transform)).Select(o => text != null
             ? o.GetComponent<UIInput>() : (Component)o.GetComponent<UIButton>() ?? o.GetComponent<UIToggle>()).FirstOrDefault(k => k != null);
         Say(c == null, "no active " + (text == null ? "button or toggle" : "input") + " named " + name);
         if (c is UIInput input)

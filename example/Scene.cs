@@ -34,7 +34,7 @@ public static class Scene
     {
         // GameController first, as the script execution order puts it
         Set(Add<GameController>("GameController"), "_testBuild", TestBuild, "_playerPrefsPrivatKey", "example-private-key",
-            "_playerPrefsKeys", SavedKeys, "_currentVersion", 1, "_totalSkins", 10, "_coinsEnabled", false);
+            "_playerPrefsKeys", SavedKeys, "_currentVersion", 1, "_totalSkins", 10);
 
         // The scripts; their fields are set below, before their Awake runs
         Add<URLS>("URLS");

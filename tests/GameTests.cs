@@ -161,6 +161,7 @@ namespace Tetris.Tests
             Game.Drop(2);
             Assert.Equal(4f, Game.Field<float>(WorldManager.Instance, "_speed"));
 
+            Host.Launch(true);
             Game.Run(taps);
             Game.Run("click SettingsReset", "click SettingsClose");
             Assert.Equal(5, Game.Blocks.GetLength(1));
@@ -184,8 +185,11 @@ namespace Tetris.Tests
             Func<string, string> about = name => help.Single(l => l.StartsWith(name + " - "));
             Assert.NotEqual(about("SetSwipeDeltaPosition").Split(" - ")[1], about("AddCrystalls").Split(" - ")[1]);
 
-            string output = Game.Output("console AddCrystalls 30", "console SetValueBlocksOnField", "console SetOpenSkin 99");
-            Assert.Equal(30, Game.Coins);
+            string output = Game.Output("console AddCrystalls 300", "console SetOpenSkin 1");
+            Assert.True(Game.Find("MenuNewSkin").activeSelf);
+            output += Game.Output("console SetValueBlocksOnField", "console SetOpenSkin 99");
+            Assert.False(Game.Find("MenuNewSkin").activeSelf || Game.Find("GameOverNewSkin").activeSelf);
+            Assert.Equal(300, Game.Coins);
             Assert.Equal(new[] { 13, 13, 13, 13, 13 }, Game.Values(0));
             Assert.Equal(string.Join(",", Enumerable.Repeat("1", 10)), SavingData.GetStringData("OpenSkins"));
             WorldManager.Instance.SkinNumber = 3;

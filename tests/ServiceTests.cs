@@ -115,6 +115,7 @@ namespace Tetris.Tests
             Game.EndGame();
             string board = URLS.Instance.GOOPLEPLAY_LEADERBOARD_TEST;
             Assert.Equal(4L, GooglePlayManager.Instance.GetLeaderBoard(board).BestScore);
+            Game.Run("console ResetAllData");
             Assert.Contains(board + ": 4", Game.Output("click Leaderboard"));
         }
 
@@ -158,14 +159,17 @@ namespace Tetris.Tests
             Game.Run("click Facebook");
             Assert.DoesNotContain("[OpenURL]", Game.Output("dialog no"));
 
-            GUIController.Instance.Score = 37;
-            string[] output = Game.Output("click Share", "click OtherAppHop", "click OtherAppTurn", "click Message").Split('\n');
-            Assert.Contains(output, l => l.Contains("My new best score in Number Drop is 37! Can you beat it? " + URLS.Instance.GOOGLE_PLAY));
+            string[] output = Game.Output("click OtherAppHop", "click OtherAppTurn", "click Message").Split('\n');
             foreach (string app in new[] { URLS.Instance.OTHER_APP_GOOGLE_HOP, URLS.Instance.OTHER_APP_GOOGLE_TURN })
             {
                 Assert.Contains(output, l => l.StartsWith("[OpenURL]") && l.TrimEnd().EndsWith(app));
             }
             Assert.Contains(output, l => l.Contains("No video is available right now."));
+            SavingData.SetData("FirstRun", 0);
+            Game.Run("click Play");
+            Game.EndGame();
+            GUIController.Instance.Score = 37;
+            Assert.Contains("My new best score in Number Drop is 37! Can you beat it? " + URLS.Instance.GOOGLE_PLAY, Game.Output("click Share"));
 
             NativeIOS ios = NativeIOS.Instance;
             Assert.Equal("Facebook", Game.Field<string>(ios, "_openFacebookTitle"));

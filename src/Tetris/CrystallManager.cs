@@ -123,6 +123,7 @@ namespace Tetris
             _callback = callback;
 
             _crystallsPanel.alpha = 1f;
+            _fadeBackground.SetActive(true);
 
             _counterLabel.text = value.ToString();
             _counterTweenAlpha.value = 1f;

@@ -97,6 +97,8 @@ namespace Tetris
         public void DebugOpenAllSkin()
         {
             LoadOpenSkins();
+            SwitshBigButtons();
+            GUIGameOver.Instance.ReplaceNewSkinButton();
         }
 
         /// <summary>
@@ -109,6 +111,8 @@ namespace Tetris
             {
                 SetSkin(0);
             }
+            SwitshBigButtons();
+            GUIGameOver.Instance.ReplaceNewSkinButton();
         }
     }
 }
