@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -19,7 +20,7 @@ public static class EncryptedPlayerPrefs
     /// </summary>
     public static string SetPrivatKey
     {
-        set { _key = SHA256.HashData(Encoding.UTF8.GetBytes(value)); }
+        set { _key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(value)); }
     }
 
     /// <summary>
@@ -64,22 +65,21 @@ public static class EncryptedPlayerPrefs
         using (Aes aes = Aes.Create())
         {
             aes.Key = _key;
-            byte[] plain = aes.DecryptCbc(data.AsSpan(16), data.AsSpan(0, 16));
+            aes.IV = data.Take(16).ToArray();
+            byte[] plain = aes.CreateDecryptor().TransformFinalBlock(data, 16, data.Length - 16);
             return Encoding.UTF8.GetString(plain);
         }
     }
 
     public static void SetString(string key, string value)
     {
-        byte[] iv = RandomNumberGenerator.GetBytes(16);
         using (Aes aes = Aes.Create())
         {
             aes.Key = _key;
-            byte[] cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(value), iv);
-            byte[] data = new byte[16 + cipher.Length];
-            iv.CopyTo(data, 0);
-            cipher.CopyTo(data, 16);
-            PlayerPrefs.SetString(key, Convert.ToBase64String(data));
+            aes.GenerateIV();
+            byte[] plain = Encoding.UTF8.GetBytes(value);
+            byte[] cipher = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
+            PlayerPrefs.SetString(key, Convert.ToBase64String(aes.IV.Concat(cipher).ToArray()));
         }
     }
 }
