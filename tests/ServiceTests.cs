@@ -55,6 +55,14 @@ namespace Tetris.Tests
             Assert.Equal("incentivized", HeyzapAds.AdOnScreen);
             Game.Run("ad close", "wait 4");
             Assert.Equal(coins, Game.Coins);
+
+            SavingData.SetData("SpinnerIsUse", 0);
+            Host.Launch(true);
+            Game.Run("click Play");
+            Game.EndGame();
+            Game.Run("click FreeSpin", "wait 1", "click GetReward", "wait 20");
+            Assert.True(Game.Coins > coins);
+            Assert.Equal(EGameState.GameOver, GameController.Instance.GameState);
         }
 
         [Fact]
@@ -115,7 +123,7 @@ namespace Tetris.Tests
             Game.EndGame();
             string board = URLS.Instance.GOOPLEPLAY_LEADERBOARD_TEST;
             Assert.Equal(4L, GooglePlayManager.Instance.GetLeaderBoard(board).BestScore);
-            Game.Run("console ResetAllData");
+            Host.Launch(true);
             Assert.Contains(board + ": 4", Game.Output("click Leaderboard"));
         }
 

@@ -48,6 +48,8 @@ namespace Tetris
 			EasyTouch.On_SwipeStart -= On_SwipeStart;
 			EasyTouch.On_Swipe -= On_Swipe;
 			EasyTouch.On_SwipeEnd -= On_SwipeEnd;
+
+			EasyTouch.On_TouchStart -= On_TouchStart;
 		}
 
 		void OnDestroy()
@@ -55,6 +57,8 @@ namespace Tetris
 			EasyTouch.On_SwipeStart -= On_SwipeStart;
 			EasyTouch.On_Swipe -= On_Swipe;
 			EasyTouch.On_SwipeEnd -= On_SwipeEnd;
+
+			EasyTouch.On_TouchStart -= On_TouchStart;
 		}
 
 		public void OnClickOnButton()

@@ -129,7 +129,7 @@ namespace Tetris
 
         public void ShareMedia(Texture2D shareTexture, bool hiScore)
         {
-            string shareMsg = string.Format(_locolizedKeyShareHiScore, GUIController.Instance.Score, URLS.Instance.GOOGLE_PLAY);
+            string shareMsg = string.Format(hiScore ? _locolizedKeyShareHiScore : _locolizedKeyShareNewSkin, GUIController.Instance.Score, URLS.Instance.GOOGLE_PLAY);
             
             AndroidSocialGate.StartShareIntent("TURN", shareMsg, shareTexture, string.Empty);
             

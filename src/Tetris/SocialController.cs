@@ -42,8 +42,8 @@ namespace Tetris {
 
 		void OnDestroy() {
 			// Handlers are detached only while the connection singleton still exists.
-			// OnPlayerConnected is not listed because it unsubscribes itself when it fires.
 			if (!GooglePlayConnection.IsDestroyed) {
+				GooglePlayConnection.ActionPlayerConnected -= OnPlayerConnected;
 				GooglePlayConnection.ActionPlayerDisconnected -= OnPlayerDisconnected;
 				GooglePlayConnection.ActionConnectionResultReceived -= ActionConnectionResultReceived;
 				GooglePlayManager.ActionLeaderboardsLoaded -= OnLeaderBoardsLoaded;
@@ -70,6 +70,7 @@ namespace Tetris {
 			if (Authenticated) {
 				GooglePlayManager.Instance.ShowLeaderBoardsUI();
 			} else {
+				GooglePlayConnection.ActionPlayerConnected -= OnPlayerConnected;
 				GooglePlayConnection.ActionPlayerConnected += OnPlayerConnected;
 				GooglePlayConnection.Instance.Connect();
 			}
@@ -79,14 +80,15 @@ namespace Tetris {
 			Debug.Log ("[SubmitScore] Authenticated = '" + Authenticated + "'");
 			if (Authenticated) {
 				// The leaderboard is looked up on first submit unless OnLeaderBoardsLoaded has
-				// already cached it. When not connected the score is not posted; only a warning is
-				// logged.
+				// already cached it. The score goes to the configured id, which needs no loaded list.
+				// When not connected the score is not posted; only a warning is logged.
+				string leaderboardId = GameController.Instance._testBuild ?
+					URLS.Instance.GOOPLEPLAY_LEADERBOARD_TEST : URLS.Instance.GOOPLEPLAY_LEADERBOARD;
 				if (leaderboard == null)
 				{
-					leaderboard = GooglePlayManager.Instance.GetLeaderBoard (GameController.Instance._testBuild ? 
-						URLS.Instance.GOOPLEPLAY_LEADERBOARD_TEST : URLS.Instance.GOOPLEPLAY_LEADERBOARD);
+					leaderboard = GooglePlayManager.Instance.GetLeaderBoard (leaderboardId);
 				}
-				GooglePlayManager.Instance.SubmitScoreById (leaderboard.Id, score, string.Empty);
+				GooglePlayManager.Instance.SubmitScoreById (leaderboardId, score, string.Empty);
 			} else {
 				Debug.LogWarning("[SubmitScore] Not reporting score, auth = "+Authenticated);
 			}

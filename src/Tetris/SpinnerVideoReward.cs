@@ -175,6 +175,9 @@ namespace Tetris
 
         public void ShowVideoReward()
         {
+            // Saved here so the game state can be restored once the reward or the failure screen
+            // is done.
+            _gameStateOnStartingVideoRewarded = GameController.Instance.GameState;
             // First use: the flag is saved and the reward path runs directly with no ad shown.
             if (!_spinnerIsUse)
             {
@@ -185,9 +188,6 @@ namespace Tetris
                 return;
             }
             _spinnerIsUse = true;
-            // Saved here so the game state can be restored once the reward or the failure screen
-            // is done.
-            _gameStateOnStartingVideoRewarded = GameController.Instance.GameState;
             AdsController.Instance.ShowVideoReward(new AdsController.Callback(AfterVideoReward));
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Android native plug-in's Google Play sign-in and leaderboards: signing in always succeeds.
+// Stand-in for the Android native plug-in's Google Play sign-in and leaderboards: signing in always succeeds;
+// the board list comes back a moment after it is asked for, and a board is found only once it has come.
 using System;
 using System.Collections.Generic;
 using SA.Common.Pattern;
@@ -64,12 +65,14 @@ public class GPLeaderBoard
 public class GooglePlayManager : Singleton<GooglePlayManager>
 {
     private static readonly Dictionary<string, GPLeaderBoard> _boards = new Dictionary<string, GPLeaderBoard>();
+    private static bool _loaded;
 
     static GooglePlayManager()
     {
         EngineLoop.Restarting += () =>
         {
             _boards.Clear();
+            _loaded = false;
             ActionLeaderboardsLoaded = null;
             ActionScoreSubmited = null;
         };
@@ -80,10 +83,21 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
     public void LoadLeaderBoards()
     {
+        Invoke("LeaderBoardsLoaded", 0.1f);
+    }
+
+    private void LeaderBoardsLoaded()
+    {
+        _loaded = true;
         ActionLeaderboardsLoaded?.Invoke(new GooglePlayResult { IsSucceeded = true, Message = "Leaderboards loaded" });
     }
 
     public GPLeaderBoard GetLeaderBoard(string id)
+    {
+        return _loaded ? Board(id) : null;
+    }
+
+    private static GPLeaderBoard Board(string id)
     {
         if (!_boards.TryGetValue(id, out GPLeaderBoard board))
         {
@@ -95,7 +109,7 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
     public void SubmitScoreById(string id, long score, string tag)
     {
-        GPLeaderBoard board = GetLeaderBoard(id);
+        GPLeaderBoard board = Board(id);
         board.BestScore = Math.Max(board.BestScore, score);
         Debug.Log("[GooglePlay] score " + score + " submitted to '" + id + "'");
         ActionScoreSubmited?.Invoke(new GP_LeaderboardResult { IsSucceeded = true, Message = "Score submitted" });
