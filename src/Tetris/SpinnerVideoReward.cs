@@ -319,15 +319,11 @@ namespace Tetris
             // one that pays. Neighbours wrap around, so 0 and 11 are adjacent.
             _spinnerSector = 11 - (int)_spinnerTransform.rotation.eulerAngles.z / 30;
             _spinnerSectorSprites[_spinnerSector].color = _spinnerSectorColors[_spinnerSector];
-            UISprite spinnerSector = _spinnerSectorSprites[(_spinnerSector - 1 < 0) ? 11 : (_spinnerSector - 1)];
-            Color guiColor = _guiColor1;
-            _spinnerSectorSprites[(_spinnerSector + 1 > 11) ? 0 : (_spinnerSector + 1)].color = guiColor;
-            spinnerSector.color = guiColor;
+            _spinnerSectorSprites[(_spinnerSector + 1 > 11) ? 0 : (_spinnerSector + 1)].color = _guiColor1;
+            _spinnerSectorSprites[(_spinnerSector - 1 < 0) ? 11 : (_spinnerSector - 1)].color = _guiColor1;
             _priceRevardLabels[_spinnerSector].color = Color.white;
-            UILabel priceRevardLabel = _priceRevardLabels[(_spinnerSector - 1 < 0) ? 11 : (_spinnerSector - 1)];
-            guiColor = _guiColor2;
-            _priceRevardLabels[(_spinnerSector + 1 > 11) ? 0 : (_spinnerSector + 1)].color = guiColor;
-            priceRevardLabel.color = guiColor;
+            _priceRevardLabels[(_spinnerSector + 1 > 11) ? 0 : (_spinnerSector + 1)].color = _guiColor2;
+            _priceRevardLabels[(_spinnerSector - 1 < 0) ? 11 : (_spinnerSector - 1)].color = _guiColor2;
 
             // The tick plays only when the pointer enters a new sector during a real spin. Pitch
             // falls from max at a standstill to min at top speed.
