@@ -188,7 +188,7 @@ namespace Tetris
                 return;
             }
             _spinnerIsUse = true;
-            AdsController.Instance.ShowVideoReward(new AdsController.Callback(AfterVideoReward));
+            AdsController.Instance.ShowVideoReward(AfterVideoReward);
         }
 
         public void AfterVideoReward(bool reward)
@@ -289,7 +289,7 @@ namespace Tetris
             _fadeSpinnerSprite.PlayForward();
             // Coins fly from the pointer, and AfterRewarVideo runs when they finish. The value
             // here is not saved by this class.
-            CrystallManager.Instance.CreateCrystalls(new CrystallManager.Callback(AfterRewarVideo), _videoRewardValue, _spinnerTransform.position, 15);
+            CrystallManager.Instance.CreateCrystalls(AfterRewarVideo, _videoRewardValue, _spinnerTransform.position, 15);
         }
 
         public void AfterRewarVideo()

@@ -68,7 +68,7 @@ namespace Tetris
                 // The pressing button is remembered as the starting point for the coin animation.
                 // UIButton.current is only set during an NGUI click.
                 _buttonTransform = UIButton.current.transform;
-                AdsController.Instance.ShowVideoReward(new AdsController.Callback(AfterShowVideo));
+                AdsController.Instance.ShowVideoReward(AfterShowVideo);
             }
             else
             {
@@ -104,7 +104,7 @@ namespace Tetris
             // The current amount is paid first, and the lowered amount is saved afterwards. With
             // max 100, step 20 and min 40, the payouts go 100, 80, 60, 40, 40.
             CrystallManager.Instance.CreateCrystalls(
-                new CrystallManager.Callback(AfterRewarVideo), _videoRewardValue, 
+                AfterRewarVideo, _videoRewardValue, 
                     _buttonTransform.position, 15);
             _videoRewardValue = Mathf.Clamp(_videoRewardValue - _videoRewardStep, _videoRewardMin, _videoRewardMax);
             SavingData.SetData("VideoReward", _videoRewardValue);
