@@ -31,7 +31,7 @@ namespace Tetris
 		public override void Init()
 		{
 			base.Init();
-			_gameController = MonoSingleton<GameController>.Instance;
+			_gameController = GameController.Instance;
 		}
 
 		void OnEnable()
@@ -72,19 +72,19 @@ namespace Tetris
 			{
 				if (Input.GetKeyDown(KeyCode.LeftArrow))
 				{
-					MonoSingleton<WorldManager>.Instance.TurnMainBlock(-1);
+					WorldManager.Instance.TurnMainBlock(-1);
 
 				}
 				else
 				{
 					if (Input.GetKeyDown(KeyCode.RightArrow))
 					{
-						MonoSingleton<WorldManager>.Instance.TurnMainBlock(1);
+						WorldManager.Instance.TurnMainBlock(1);
 					}
 				}
 				if (Input.GetKeyDown(KeyCode.DownArrow))
 				{
-					MonoSingleton<WorldManager>.Instance.DropDownMainBlock();
+					WorldManager.Instance.DropDownMainBlock();
 				}
 
 				if (_isLongSwipe == false && Input.GetMouseButtonUp(0))
@@ -94,14 +94,14 @@ namespace Tetris
 						_clickOnButton = false;
 						return;
 					}
-					MonoSingleton<WorldManager>.Instance.DropDownMainBlock();
+					WorldManager.Instance.DropDownMainBlock();
 				}
 			}
 			else if (_gameController.GameState == EGameState.Tutorial)
 			{
 				if (_isLongSwipe == false && Input.GetMouseButtonUp(0))
 				{
-					MonoSingleton<Tutorial>.Instance.NextStep(0);
+					Tutorial.Instance.NextStep(0);
 				}
 			}
 		}
@@ -141,7 +141,7 @@ namespace Tetris
 						if (gesture.position.x < _swipeLastPosition - _swipeDeltaPosition)
 						{
 							_swipeLastPosition = gesture.position.x;
-							MonoSingleton<WorldManager>.Instance.TurnMainBlock(-1);
+							WorldManager.Instance.TurnMainBlock(-1);
 							_isLongSwipe = true;
 						}
 						break;
@@ -152,7 +152,7 @@ namespace Tetris
 						if (gesture.position.x > _swipeLastPosition + _swipeDeltaPosition)
 						{
 							_swipeLastPosition = gesture.position.x;
-							MonoSingleton<WorldManager>.Instance.TurnMainBlock(1);
+							WorldManager.Instance.TurnMainBlock(1);
 							_isLongSwipe = true;
 						}
 						break;
@@ -160,7 +160,7 @@ namespace Tetris
 			}
 			else if (_gameController.GameState == EGameState.Tutorial)
 			{
-				if (MonoSingleton<Tutorial>.Instance._stepInProgress == true) return;
+				if (Tutorial.Instance._stepInProgress == true) return;
 				if (UIButton.current != null) return;
 
 				switch (gesture.swipe)
@@ -171,7 +171,7 @@ namespace Tetris
 						if (gesture.position.x < _swipeLastPosition - _swipeDeltaPosition)
 						{
 							_swipeLastPosition = gesture.position.x;
-							MonoSingleton<Tutorial>.Instance.TurnMainBlock(-1);
+							Tutorial.Instance.TurnMainBlock(-1);
 							_isLongSwipe = true;
 						}
 						break;
@@ -182,7 +182,7 @@ namespace Tetris
 						if (gesture.position.x > _swipeLastPosition + _swipeDeltaPosition)
 						{
 							_swipeLastPosition = gesture.position.x;
-							MonoSingleton<Tutorial>.Instance.TurnMainBlock(1);
+							Tutorial.Instance.TurnMainBlock(1);
 							_isLongSwipe = true;
 						}
 						break;
@@ -208,19 +208,19 @@ namespace Tetris
 						case EasyTouch.SwipeDirection.UpLeft:
 						case EasyTouch.SwipeDirection.DownLeft:
 						case EasyTouch.SwipeDirection.Left:
-							MonoSingleton<WorldManager>.Instance.TurnMainBlock(-1);
+							WorldManager.Instance.TurnMainBlock(-1);
 							_isLongSwipe = true;
 							break;
 
 						case EasyTouch.SwipeDirection.UpRight:
 						case EasyTouch.SwipeDirection.DownRight:
 						case EasyTouch.SwipeDirection.Right:
-							MonoSingleton<WorldManager>.Instance.TurnMainBlock(1);
+							WorldManager.Instance.TurnMainBlock(1);
 							_isLongSwipe = true;
 							break;
 
 						case EasyTouch.SwipeDirection.Down:
-							MonoSingleton<WorldManager>.Instance.DropDownMainBlock();
+							WorldManager.Instance.DropDownMainBlock();
 							_isLongSwipe = true;
 							break;
 					}
@@ -228,20 +228,20 @@ namespace Tetris
 			}
 			else if (_gameController.GameState == EGameState.Tutorial)
 			{
-				if (MonoSingleton<Tutorial>.Instance._stepInProgress == true) return;
+				if (Tutorial.Instance._stepInProgress == true) return;
 				switch (gesture.swipe)
 				{
 					case EasyTouch.SwipeDirection.UpLeft:
 					case EasyTouch.SwipeDirection.DownLeft:
 					case EasyTouch.SwipeDirection.Left:
-						MonoSingleton<Tutorial>.Instance.NextStep(-1);
+						Tutorial.Instance.NextStep(-1);
 						_isLongSwipe = true;
 						break;
 
 					case EasyTouch.SwipeDirection.UpRight:
 					case EasyTouch.SwipeDirection.DownRight:
 					case EasyTouch.SwipeDirection.Right:
-						MonoSingleton<Tutorial>.Instance.NextStep(1);
+						Tutorial.Instance.NextStep(1);
 						_isLongSwipe = true;
 						break;
 				}
