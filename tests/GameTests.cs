@@ -1,4 +1,4 @@
-// Jobs 1-5 and 13-15: launch and saves, tutorial, play, continue, crystals, debug panel, console, safe values.
+// Launch and saves, tutorial, play, continue, crystals, debug panel, console, safe values.
 using System;
 using System.Collections.Generic;
 using System.IO;

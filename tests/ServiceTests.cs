@@ -1,4 +1,4 @@
-// Jobs 6-12: video reward, reward wheel, ads, no-ads purchase, leaderboard, rate prompt, Android calls.
+// Video reward, reward wheel, ads, no-ads purchase, leaderboard, rate prompt, Android calls.
 using System.Linq;
 using Heyzap;
 using UnityEngine;
